@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[System.Serializable]
+public class CatOpsInfo
+{
+    public int goal;
+    public float volume;
+}
