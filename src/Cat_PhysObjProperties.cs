@@ -72,9 +72,7 @@ public class PhysObjProperties : MonoBehaviour
         // contact.
         if (collision.gameObject.tag == "Floor" && hasHitFloor == false)
         {
-            // The int overload of Random.Range excludes the upper bound, so only audio1 and audio2
-            // are ever picked.
-            sound.clip = audioList[UnityEngine.Random.Range(0,2)];
+            sound.clip = audioList[UnityEngine.Random.Range(0,audioList.Length)];
             sound.Play();
             stats.ObjHitFloor(objName,pointValue);
             hasHitFloor = true;

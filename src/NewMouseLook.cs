@@ -8,6 +8,14 @@ public class NewMouseLook : MonoBehaviour
 	public float minY = -85;
 	public float maxY = 85;
 	public bool inverted = false;
+
+	public virtual void Start()
+	{
+		inverted = PlayerPrefs.GetInt("InvertY", 0) != 0;
+		sensitivityX *= PlayerPrefs.GetInt("Sensitivity", 1);
+		sensitivityY *= PlayerPrefs.GetInt("Sensitivity", 1);
+	}
+
 	// Update is called once per frame
 
 	public virtual void Update()
@@ -15,9 +23,11 @@ public class NewMouseLook : MonoBehaviour
 		// By default, moving the mouse up gives a negative pitch, tilting the view upward.
 		int inv = !(inverted) ? -1 : 1;
 		// Yaw turns around the world up axis so it does not pick up roll; pitch turns around the
-		// local axis and is not clamped to minY or maxY.
+		// local axis and stays between minY and maxY.
 		transform.Rotate(new Vector3(0, Input.GetAxis("Mouse X") * sensitivityX, 0), Space.World);
-		transform.Rotate(new Vector3(inv * Input.GetAxis("Mouse Y") * sensitivityY, 0, 0));
+		float pitch = transform.localRotation.eulerAngles.x;
+		pitch = pitch > 180 ? pitch - 360 : pitch;
+		transform.Rotate(new Vector3(Mathf.Clamp(pitch + inv * Input.GetAxis("Mouse Y") * sensitivityY, minY, maxY) - pitch, 0, 0));
 		Debug.Log(transform.rotation.x);
 	}
 }

@@ -51,6 +51,7 @@ public class RigidbodyFPS : MonoBehaviour
         // The crouched camera sits half a unit below the standing height.
         cameraCrouchY = cameraDefaultY - 0.5f;
         soundSource = (AudioSource)GetComponent(typeof(AudioSource));
+        FPSCamera.fieldOfView = PlayerPrefs.GetInt("FOV", 60);
     }
 
     public virtual void Update()

@@ -31,6 +31,8 @@ public class SmoothMouseLook : MonoBehaviour
 			rigidbody.freezeRotation = true;
 		}
 		originalRotation = transform.localRotation;
+		sensitivityX = defaultSensX * PlayerPrefs.GetInt("Sensitivity", 1);
+		sensitivityY = defaultSensY * PlayerPrefs.GetInt("Sensitivity", 1) * (PlayerPrefs.GetInt("InvertY", 0) == 0 ? 1 : -1);
 	}
 
 	public virtual void Update()
@@ -53,6 +55,7 @@ public class SmoothMouseLook : MonoBehaviour
 		rotAverageX /= (float) rotArrayX.length;
 		float rotAverageY = 0f;
 		rotationY += Input.GetAxis("Mouse Y") * sensitivityY;
+		rotationY = Mathf.Clamp(rotationY, minimumY, maximumY);
 		rotArrayY[rotArrayY.length] = rotationY;
 		if (rotArrayY.length >= frameCounterY)
 		{
@@ -64,7 +67,6 @@ public class SmoothMouseLook : MonoBehaviour
 		}
 		rotAverageY /= (float) rotArrayY.length;
 		xQuaternion = Quaternion.AngleAxis(rotAverageX, Vector3.up);
-		// Vertical rotation is not clamped to minimumY or maximumY.
 		yQuaternion = Quaternion.AngleAxis(rotAverageY, Vector3.left);
 		// Yaw is applied before pitch, both relative to the starting rotation.
 		transform.localRotation = originalRotation * xQuaternion * yQuaternion;

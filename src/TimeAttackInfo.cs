@@ -9,8 +9,8 @@ public class TimeAttackInfo
 
     public TimeAttackInfo()
     {
-        // 120 seconds is two minutes. The menu text promises a different score than this default.
+        // 120 seconds is two minutes.
         gameTimer = 120f;
-        targetScore = 10000;
+        targetScore = 100000;
     }
 }

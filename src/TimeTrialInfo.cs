@@ -9,6 +9,6 @@ public class TimeTrialInfo
 
     public TimeTrialInfo()
     {
-        targetScore = 10000;
+        targetScore = 150000;
     }
 }

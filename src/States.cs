@@ -1,0 +1,13 @@
+using System;
+using UnityEngine;
+
+[System.Serializable]
+public enum States
+{
+    STANDING,
+    WALKING,
+    JUMPING,
+    CROUCHING,
+    CROUCHWALKING,
+    SPRINTING
+}
