@@ -87,6 +87,7 @@ public static class Host
         GUI.tooltip = "";
         Broadcast(components, "OnGUI");
         GUI.click = false;
+        GUI.sliderToDrag = 0;
         Input.down.Clear();
         Input.up.Clear();
         Time.time += Time.deltaTime;
@@ -100,9 +101,11 @@ public static class Host
         if (Application.levelToLoad >= 0) Build(Application.levelToLoad);
     }
 
+    static Component[] Components() { return GameObject.scene.SelectMany(g => g.components).ToArray(); }
+
     static Component[] StartNew()
     {
-        var components = GameObject.scene.SelectMany(g => g.components).ToArray();
+        var components = Components();
         foreach (var component in components)
             if (started.Add(component)) Send(component, "Start");
         return components;
@@ -134,7 +137,7 @@ public static class Host
     static void Step()
     {
         var floor = GameObject.FindWithTag("Floor");
-        foreach (var body in GameObject.scene.SelectMany(g => g.components).OfType<Rigidbody>().ToArray())
+        foreach (var body in Components().OfType<Rigidbody>())
         {
             var velocity = body.velocity;
             if (velocity.x == 0 && velocity.y == 0 && velocity.z == 0) continue;

@@ -360,11 +360,7 @@ namespace UnityEngine
         public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
         {
             int number = shown.Count(s => s.StartsWith("slider")) + 1;
-            if (number == sliderToDrag)
-            {
-                value = Mathf.Clamp(dragTo, leftValue, rightValue);
-                sliderToDrag = 0;
-            }
+            if (number == sliderToDrag) value = Mathf.Clamp(dragTo, leftValue, rightValue);
             shown.Add("slider " + number + ": " + value.ToString(CultureInfo.InvariantCulture));
             return value;
         }

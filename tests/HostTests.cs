@@ -138,10 +138,10 @@ public class HostTests
     }
 
     [Fact]
-    public void AFirstLandingScoresByHeightWithSoundAndParticlesThatRemoveThemselves()
+    public void ASwattedThingScoresByHeightOnItsFirstLandingWithSoundAndParticlesThatRemoveThemselves()
     {
-        string output = Play("click Time Attack\ncollide Vase Floor\nwait 1.5\ncollide Vase Floor\nwait 0.6\nshow\n");
-        Assert.Matches("Vase plays crash[123]\ninstantiated CrashParticles\\(Clone\\)\ninstantiated DustParticles\\(Clone\\)\n" +
+        string output = Play("click Time Attack\npress Swat2\ncollide Paw Vase\nwait 2.5\ncollide Vase Floor\nwait 0.6\nshow\n");
+        Assert.Matches("Paw plays swat[123]\nVase plays hit\nVase plays crash[123]\ninstantiated CrashParticles\\(Clone\\)\ninstantiated DustParticles\\(Clone\\)\n" +
             "destroyed CrashParticles\\(Clone\\)\ndestroyed DustParticles\\(Clone\\)\nlabel Version: 4.1a\nlabel Time: [\\d:.]+\nlabel 30\n", output);
     }
 
