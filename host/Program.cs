@@ -80,7 +80,7 @@ public static class Host
         if (Time.timeScale > 0)
         {
             Broadcast(components, "FixedUpdate");
-            Step();
+            Step(components);
         }
         Broadcast(components, "Update");
         GUI.shown.Clear();
@@ -134,10 +134,10 @@ public static class Host
     // The physics: a moving body moves by its velocity and falls if useGravity is set; the floor is at
     // height 0, and a body arriving there collides with the Floor. The feet trigger stays while the
     // player is on the floor and exits when it leaves.
-    static void Step()
+    static void Step(Component[] components)
     {
         var floor = GameObject.FindWithTag("Floor");
-        foreach (var body in Components().OfType<Rigidbody>())
+        foreach (var body in components.OfType<Rigidbody>())
         {
             var velocity = body.velocity;
             if (velocity.x == 0 && velocity.y == 0 && velocity.z == 0) continue;
