@@ -101,11 +101,9 @@ public static class Host
         if (Application.levelToLoad >= 0) Build(Application.levelToLoad);
     }
 
-    static Component[] Components() { return GameObject.scene.SelectMany(g => g.components).ToArray(); }
-
     static Component[] StartNew()
     {
-        var components = Components();
+        var components = GameObject.scene.SelectMany(g => g.components).ToArray();
         foreach (var component in components)
             if (started.Add(component)) Send(component, "Start");
         return components;
