@@ -131,6 +131,8 @@ public class RoomManager : MonoBehaviour
 					// reaches zero.
 					if (!(TimeAttack.gameTimer > 0f))
 					{
+						// A combo still open when time runs out is banked into the final score.
+						score = (int)(score + scoreMultiplier * tempScore);
 						Time.timeScale = 0f;
 						timerDisplay = "Time: 0:00";
 						Screen.lockCursor = false;

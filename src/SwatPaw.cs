@@ -161,9 +161,8 @@ public class SwatPaw : MonoBehaviour
 				{
 					if (!(thisRigidbody.transform.localPosition.z >= defaultPos.z + 0.25f))
 					{
-						// Integer division: a swatSpeed of 400 gives 4 units per second, and
-						// speeds under 100 give 0, so the poke would never finish.
-						thisTransform.Translate(Vector3.left * (float)(swatSpeed / 100) * Time.deltaTime);
+						// A swatSpeed of 400 gives 4 units per second.
+						thisTransform.Translate(Vector3.left * (float)(swatSpeed / 100f) * Time.deltaTime);
 					}
 					else
 					{

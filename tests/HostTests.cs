@@ -103,11 +103,12 @@ public class HostTests
     }
 
     [Theory]
-    [InlineData(true, "label You Win!\nlabel Score: 156,200", "Title Screen", 0)]
-    [InlineData(false, "label You Lose...\nlabel Score: 78,000", "Play Again?", 1)]
-    public void TimeAttackEndsAtTwoMinutesAgainstTheTarget(bool knockAll, string result, string button, int level)
+    [InlineData(KnockAll, "", "label You Win!\nlabel Score: 156,200", "Title Screen", 0)]
+    [InlineData("collide Television Floor\ncollide Lamp Floor\n", "", "label You Lose...\nlabel Score: 78,000", "Play Again?", 1)]
+    [InlineData("", KnockAll, "label You Win!\nlabel Score: 156,200", "Title Screen", 0)]
+    public void TimeAttackEndsAtTwoMinutesAgainstTheTarget(string early, string late, string result, string button, int level)
     {
-        string output = Play("click Time Attack\n" + (knockAll ? KnockAll : "collide Television Floor\ncollide Lamp Floor\n") + "wait 119.8\nshow\nwait 0.3\nshow\nclick " + button + "\n");
+        string output = Play("click Time Attack\n" + early + "wait 119.8\nshow\n" + late + "wait 0.3\nshow\nclick " + button + "\n");
         Assert.Contains("label Time: 00:00.", output);
         Assert.Contains(result + "\nbutton Play Again?\nbutton Title Screen\ncursor free", output);
         Assert.EndsWith("cursor free\nloaded level " + level + "\n", output);
