@@ -30,12 +30,12 @@ public class MainMenu : MonoBehaviour
     {
         currGUIState = GUIStates.MAIN;
         // Any stored value other than zero reads as inverted.
-        invertBool = (PlayerPrefs.GetInt("InvertY", 0) == 0 ? false : true);
+        invertBool = PlayerPrefs.GetInt("InvertY", 0) != 0;
         sensitivity = PlayerPrefs.GetInt("Sensitivity", 1);
         FOV = PlayerPrefs.GetInt("FOV", 60);
         // Writing the loaded values back makes sure the keys exist with defaults before the game
         // scene reads them.
-        PlayerPrefs.SetInt("InvertY", (!(invertBool == false) ? 1 : 0));
+        PlayerPrefs.SetInt("InvertY", invertBool ? 1 : 0);
         PlayerPrefs.SetInt("Sensitivity",sensitivity);
         PlayerPrefs.SetInt("FOV",FOV);
     }
@@ -147,7 +147,7 @@ public class MainMenu : MonoBehaviour
                 if (GUI.Button(new Rect(565, 475, 100, 50), "Save"))
                 {
                     {
-                        PlayerPrefs.SetInt("InvertY", (!(invertBool == false) ? 1 : 0));
+                        PlayerPrefs.SetInt("InvertY", invertBool ? 1 : 0);
                         PlayerPrefs.SetInt("Sensitivity", sensitivity);
                         PlayerPrefs.SetInt("FOV", FOV);
                         currGUIState = GUIStates.MAIN;

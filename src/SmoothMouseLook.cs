@@ -52,7 +52,7 @@ public class SmoothMouseLook : MonoBehaviour
 			rotAverageX += (float) rotArrayX[i];
 		}
 		// Never divides by zero, because a sample was just appended.
-		rotAverageX /= (float) rotArrayX.length;
+		rotAverageX /= rotArrayX.length;
 		float rotAverageY = 0f;
 		rotationY += Input.GetAxis("Mouse Y") * sensitivityY;
 		rotationY = Mathf.Clamp(rotationY, minimumY, maximumY);
@@ -65,7 +65,7 @@ public class SmoothMouseLook : MonoBehaviour
 		{
 			rotAverageY += (float) rotArrayY[j];
 		}
-		rotAverageY /= (float) rotArrayY.length;
+		rotAverageY /= rotArrayY.length;
 		xQuaternion = Quaternion.AngleAxis(rotAverageX, Vector3.up);
 		yQuaternion = Quaternion.AngleAxis(rotAverageY, Vector3.left);
 		// Yaw is applied before pitch, both relative to the starting rotation.

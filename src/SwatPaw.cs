@@ -41,8 +41,8 @@ public class SwatPaw : MonoBehaviour
 		// Angles are truncated to whole degrees. With a default of 0 and swatArc 160, startAng is
 		// 80 and endAng is -80.
 		defaultAng = (int)GetComponent<Rigidbody>().transform.localRotation.eulerAngles.y;
-		startAng = defaultAng + System.Convert.ToInt32(swatArc / 2);
-		endAng = defaultAng - System.Convert.ToInt32(swatArc / 2);
+		startAng = defaultAng + swatArc / 2;
+		endAng = defaultAng - swatArc / 2;
 		defaultPos = GetComponent<Rigidbody>().transform.localPosition;
 		startPosZ = -1;
 		rightPosX = defaultPos.x;
@@ -75,7 +75,7 @@ public class SwatPaw : MonoBehaviour
 				if (Input.GetButtonDown("Swat1") || (Input.GetAxisRaw("Swat1") != 0 && !(triggerLDown)))
 				{
 					Quaternion swatRotation = thisRigidbody.transform.localRotation;
-					swatRotation.eulerAngles = new Vector3(0f, (float)endAng, 0f);
+					swatRotation.eulerAngles = new Vector3(0f, endAng, 0f);
 					thisRigidbody.transform.localRotation = swatRotation;
 					Vector3 swatPosition = thisRigidbody.transform.localPosition;
 					swatPosition.x = leftPosX;
@@ -94,7 +94,7 @@ public class SwatPaw : MonoBehaviour
 				else if (Input.GetButtonDown("Swat2") || (Input.GetAxisRaw("Swat2") != 0 && !(triggerRDown)))
 				{
 					Quaternion swatRotation = thisRigidbody.transform.localRotation;
-					swatRotation.eulerAngles = new Vector3(0f, (float)startAng, 0f);
+					swatRotation.eulerAngles = new Vector3(0f, startAng, 0f);
 					thisRigidbody.transform.localRotation = swatRotation;
 					Vector3 swatPosition = thisRigidbody.transform.localPosition;
 					swatPosition.x = rightPosX;
@@ -111,7 +111,7 @@ public class SwatPaw : MonoBehaviour
 				else if (Input.GetButtonDown("Swat3"))
 				{
 					Quaternion swatRotation = thisRigidbody.transform.localRotation;
-					swatRotation.eulerAngles = new Vector3(System.Convert.ToSingle(pokeRot), System.Convert.ToSingle(defaultAng), 0f);
+					swatRotation.eulerAngles = new Vector3(pokeRot, defaultAng, 0f);
 					thisRigidbody.transform.localRotation = swatRotation;
 					Vector3 swatPosition = thisRigidbody.transform.localPosition;
 					swatPosition.z = startPosZ;
@@ -131,12 +131,12 @@ public class SwatPaw : MonoBehaviour
 					// or angles past 360 depends on defaultAng keeping both ends in that range.
 					if (!(thisRigidbody.transform.localRotation.eulerAngles.y >= startAng))
 					{
-						thisTransform.Rotate(Vector3.up, System.Convert.ToSingle(swatSpeed) * Time.deltaTime);
+						thisTransform.Rotate(Vector3.up, swatSpeed * Time.deltaTime);
 					}
 					else
 					{
 						Quaternion restRotation = thisRigidbody.transform.localRotation;
-						restRotation.eulerAngles = new Vector3(0f, (float)defaultAng, 0f);
+						restRotation.eulerAngles = new Vector3(0f, defaultAng, 0f);
 						thisRigidbody.transform.localRotation = restRotation;
 						swatting = 0;
 						togglePaw(false);
@@ -146,12 +146,12 @@ public class SwatPaw : MonoBehaviour
 				{
 					if (!(thisRigidbody.transform.localRotation.eulerAngles.y <= endAng))
 					{
-						thisTransform.Rotate(Vector3.up, System.Convert.ToSingle(-swatSpeed) * Time.deltaTime);
+						thisTransform.Rotate(Vector3.up, -swatSpeed * Time.deltaTime);
 					}
 					else
 					{
 						Quaternion restRotation = thisRigidbody.transform.localRotation;
-						restRotation.eulerAngles = new Vector3(0f, (float)defaultAng, 0f);
+						restRotation.eulerAngles = new Vector3(0f, defaultAng, 0f);
 						thisRigidbody.transform.localRotation = restRotation;
 						swatting = 0;
 						togglePaw(false);
@@ -162,7 +162,7 @@ public class SwatPaw : MonoBehaviour
 					if (!(thisRigidbody.transform.localPosition.z >= defaultPos.z + 0.25f))
 					{
 						// A swatSpeed of 400 gives 4 units per second.
-						thisTransform.Translate(Vector3.left * (float)(swatSpeed / 100f) * Time.deltaTime);
+						thisTransform.Translate(Vector3.left * (swatSpeed / 100f) * Time.deltaTime);
 					}
 					else
 					{
@@ -173,7 +173,7 @@ public class SwatPaw : MonoBehaviour
 						if (!(Input.GetButton("Swat3")))
 						{
 							Quaternion restRotation = thisRigidbody.transform.localRotation;
-							restRotation.eulerAngles = new Vector3(0f, (float)defaultAng, 0f);
+							restRotation.eulerAngles = new Vector3(0f, defaultAng, 0f);
 							thisRigidbody.transform.localRotation = restRotation;
 							Vector3 restPosition = thisRigidbody.transform.localPosition;
 							restPosition.z = defaultPos.z;
