@@ -42,17 +42,13 @@ public class MainMenu : MonoBehaviour
 
     public virtual void Update()
     {
+        if (Input.GetKeyDown("escape"))
         {
-            if (Input.GetKeyDown("escape"))
+            // Quitting on escape is limited to standalone players; other platforms ignore
+            // the key.
+            if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.LinuxPlayer || Application.platform == RuntimePlatform.OSXPlayer)
             {
-                {
-                    // Quitting on escape is limited to standalone players; other platforms ignore
-                    // the key.
-                    if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.LinuxPlayer || Application.platform == RuntimePlatform.OSXPlayer)
-                    {
-                        Application.Quit();
-                    }
-                }
+                Application.Quit();
             }
         }
     }
@@ -73,45 +69,35 @@ public class MainMenu : MonoBehaviour
                 // buttons.
                 if (GUI.Button(new Rect(150, 360, 200, 50), new GUIContent("Time Attack", "2 minute time limit. Get 100,000 points.")))
                 {
-                    {
-                        Screen.lockCursor = true;
-                        // LastGameType is written before the level loads so the next scene can
-                        // read which mode was picked: 0 time attack, 3 time trial, 1 free mode.
-                        PlayerPrefs.SetInt("LastGameType", 0);
-                        Application.LoadLevel(1);
-                    }
+                    Screen.lockCursor = true;
+                    // LastGameType is written before the level loads so the next scene can
+                    // read which mode was picked: 0 time attack, 3 time trial, 1 free mode.
+                    PlayerPrefs.SetInt("LastGameType", 0);
+                    Application.LoadLevel(1);
                 }
 
                 if (GUI.Button(new Rect(380, 360, 200, 50), new GUIContent("Time Trial", "Get 150,000 points as fast as you can.")))
                 {
-                    {
-                        Screen.lockCursor = true;
-                        PlayerPrefs.SetInt("LastGameType", 3);
-                        Application.LoadLevel(1);
-                    }
+                    Screen.lockCursor = true;
+                    PlayerPrefs.SetInt("LastGameType", 3);
+                    Application.LoadLevel(1);
                 }
 
                 if (GUI.Button(new Rect(610, 360, 200, 50), new GUIContent("Free Mode", "No time limit. Be a cat forever.")))
                 {
-                    {
-                        Screen.lockCursor = true;
-                        PlayerPrefs.SetInt("LastGameType", 1);
-                        Application.LoadLevel(1);
-                    }
+                    Screen.lockCursor = true;
+                    PlayerPrefs.SetInt("LastGameType", 1);
+                    Application.LoadLevel(1);
                 }
 
                 if (GUI.Button(new Rect(260, 450, 200, 50), "Options"))
                 {
-                    {
-                        currGUIState = GUIStates.OPTIONS;
-                    }
+                    currGUIState = GUIStates.OPTIONS;
                 }
 
                 if (GUI.Button(new Rect(500, 450, 200, 50), "Quit"))
                 {
-                    {
-                        Application.Quit();
-                    }
+                    Application.Quit();
                 }
 
                 // GUI.tooltip holds the tooltip of the button under the mouse for this pass, so
@@ -128,30 +114,24 @@ public class MainMenu : MonoBehaviour
                 FOV = (int)GUI.HorizontalSlider(new Rect(290, 450, 380, 30), FOV, 60, 110);
                 if (GUI.Button(new Rect(295, 475, 100, 50), "Back"))
                 {
-                    {
-                        currGUIState = GUIStates.MAIN;
-                    }
+                    currGUIState = GUIStates.MAIN;
                 }
 
                 // Reset changes the values on screen only. Nothing is stored until Save is
                 // pressed, and leaving with Back keeps the old stored values.
                 if (GUI.Button(new Rect(430, 475, 100, 50), "Reset"))
                 {
-                    {
-                        invertBool = false;
-                        sensitivity = 1;
-                        FOV = 60;
-                    }
+                    invertBool = false;
+                    sensitivity = 1;
+                    FOV = 60;
                 }
 
                 if (GUI.Button(new Rect(565, 475, 100, 50), "Save"))
                 {
-                    {
-                        PlayerPrefs.SetInt("InvertY", invertBool ? 1 : 0);
-                        PlayerPrefs.SetInt("Sensitivity", sensitivity);
-                        PlayerPrefs.SetInt("FOV", FOV);
-                        currGUIState = GUIStates.MAIN;
-                    }
+                    PlayerPrefs.SetInt("InvertY", invertBool ? 1 : 0);
+                    PlayerPrefs.SetInt("Sensitivity", sensitivity);
+                    PlayerPrefs.SetInt("FOV", FOV);
+                    currGUIState = GUIStates.MAIN;
                 }
 
                 break;

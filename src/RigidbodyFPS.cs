@@ -65,225 +65,192 @@ public class RigidbodyFPS : MonoBehaviour
             currState = States.JUMPING;
         }
 
+        // At most one transition happens per frame. Each branch also snaps the camera to the
+        // height for its state.
+        if (currState == States.STANDING)
         {
-            // At most one transition happens per frame. Each branch also snaps the camera to the
-            // height for its state.
-            var state = currState;
-            if (state == States.STANDING)
+            if (FPSCamera.transform.localPosition.y != cameraDefaultY)
             {
-                if (FPSCamera.transform.localPosition.y != cameraDefaultY)
-                {
-                    FPSCamera.transform.localPosition = new Vector3(FPSCamera.transform.localPosition.x, cameraDefaultY, FPSCamera.transform.localPosition.z);
-                }
-
-                if (Input.GetAxis("Horizontal") != 0 || Input.GetAxis("Vertical") != 0)
-                {
-                    {
-                        speed = startSpeed;
-                        prevState = currState;
-                        currState = States.WALKING;
-                    }
-                }
-                else
-                {
-                    if (Input.GetButtonDown("Crouch"))
-                    {
-                        {
-                            speed = crouchSpeed;
-                            crouchTime = 0;
-                            prevState = currState;
-                            currState = States.CROUCHING;
-                        }
-                    }
-                    else
-                    {
-                        if (Input.GetButtonDown("Jump") && grounded == true)
-                        {
-                            {
-                                rigidbody.AddForce(new Vector3(0, CalculateJumpVerticalSpeed(false), 0), ForceMode.VelocityChange);
-                                soundSource.Play();
-                                prevState = currState;
-                                currState = States.JUMPING;
-                            }
-                        }
-                    }
-                }
+                FPSCamera.transform.localPosition = new Vector3(FPSCamera.transform.localPosition.x, cameraDefaultY, FPSCamera.transform.localPosition.z);
             }
-            else if (state == States.WALKING)
-            {
-                if (FPSCamera.transform.localPosition.y != cameraDefaultY)
-                {
-                    FPSCamera.transform.localPosition = new Vector3(FPSCamera.transform.localPosition.x, cameraDefaultY, FPSCamera.transform.localPosition.z);
-                }
 
-                if (Input.GetAxis("Horizontal") == 0 && Input.GetAxis("Vertical") == 0)
+            if (Input.GetAxis("Horizontal") != 0 || Input.GetAxis("Vertical") != 0)
+            {
+                speed = startSpeed;
+                prevState = currState;
+                currState = States.WALKING;
+            }
+            else
+            {
+                if (Input.GetButtonDown("Crouch"))
                 {
-                    {
-                        prevState = currState;
-                        currState = States.STANDING;
-                    }
+                    speed = crouchSpeed;
+                    crouchTime = 0;
+                    prevState = currState;
+                    currState = States.CROUCHING;
                 }
                 else
                 {
                     if (Input.GetButtonDown("Jump") && grounded == true)
                     {
-                        {
-                            rigidbody.AddForce(new Vector3(0, CalculateJumpVerticalSpeed(false), 0), ForceMode.VelocityChange);
-                            soundSource.Play();
-                            prevState = currState;
-                            currState = States.JUMPING;
-                        }
-                    }
-                    else
-                    {
-                        if (Input.GetButton("Sprint"))
-                        {
-                            {
-                                speed = sprintSpeed;
-                                prevState = currState;
-                                currState = States.SPRINTING;
-                            }
-                        }
-                        else
-                        {
-                            if (Input.GetButtonDown("Crouch"))
-                            {
-                                {
-                                    speed = crouchSpeed;
-                                    crouchTime = 0;
-                                    prevState = currState;
-                                    currState = States.CROUCHWALKING;
-                                }
-                            }
-                        }
-                    }
-                }
-            }
-            else if (state == States.JUMPING)
-            {
-                if (FPSCamera.transform.localPosition.y != cameraDefaultY)
-                {
-                    FPSCamera.transform.localPosition = new Vector3(FPSCamera.transform.localPosition.x, cameraDefaultY, FPSCamera.transform.localPosition.z);
-                }
-            }
-            else if (state == States.CROUCHING)
-            {
-                if (FPSCamera.transform.localPosition.y != cameraCrouchY)
-                {
-                    FPSCamera.transform.localPosition = new Vector3(FPSCamera.transform.localPosition.x, cameraCrouchY, FPSCamera.transform.localPosition.z);
-                }
-
-                if (Input.GetButtonUp("Crouch"))
-                {
-                    {
-                        crouchTime = 0;
+                        rigidbody.AddForce(new Vector3(0, CalculateJumpVerticalSpeed(false), 0), ForceMode.VelocityChange);
+                        soundSource.Play();
                         prevState = currState;
-                        currState = States.STANDING;
+                        currState = States.JUMPING;
                     }
+                }
+            }
+        }
+        else if (currState == States.WALKING)
+        {
+            if (FPSCamera.transform.localPosition.y != cameraDefaultY)
+            {
+                FPSCamera.transform.localPosition = new Vector3(FPSCamera.transform.localPosition.x, cameraDefaultY, FPSCamera.transform.localPosition.z);
+            }
+
+            if (Input.GetAxis("Horizontal") == 0 && Input.GetAxis("Vertical") == 0)
+            {
+                prevState = currState;
+                currState = States.STANDING;
+            }
+            else
+            {
+                if (Input.GetButtonDown("Jump") && grounded == true)
+                {
+                    rigidbody.AddForce(new Vector3(0, CalculateJumpVerticalSpeed(false), 0), ForceMode.VelocityChange);
+                    soundSource.Play();
+                    prevState = currState;
+                    currState = States.JUMPING;
                 }
                 else
                 {
-                    if (Input.GetAxis("Horizontal") != 0 || Input.GetAxis("Vertical") != 0)
+                    if (Input.GetButton("Sprint"))
                     {
+                        speed = sprintSpeed;
+                        prevState = currState;
+                        currState = States.SPRINTING;
+                    }
+                    else
+                    {
+                        if (Input.GetButtonDown("Crouch"))
                         {
+                            speed = crouchSpeed;
+                            crouchTime = 0;
                             prevState = currState;
                             currState = States.CROUCHWALKING;
                         }
                     }
-                    else
-                    {
-                        if (Input.GetButtonDown("Jump"))
-                        {
-                            {
-                                // Crouch jump is a lunge along the camera view, tipped down by
-                                // 0.1, with 1.25 times the charged vertical speed. It skips the
-                                // grounded check that the standing jump has.
-                                var vector = new Vector3(FPSCamera.transform.forward.x, FPSCamera.transform.forward.y - 0.1f, FPSCamera.transform.forward.z);
-                                rigidbody.AddForce(CalculateJumpVerticalSpeed(false) * 1.25f * vector, ForceMode.VelocityChange);
-                                soundSource.Play();
-                                crouchTime = 0;
-                                prevState = currState;
-                                currState = States.JUMPING;
-                            }
-                        }
-                        else
-                        {
-                            // Holding still while crouched charges the jump for up to one second,
-                            // adding up to 4 units to the jump height.
-                            crouchTime = Mathf.Min(crouchTime + Time.deltaTime, 1);
-                        }
-                    }
                 }
             }
-            else if (state == States.CROUCHWALKING)
+        }
+        else if (currState == States.JUMPING)
+        {
+            if (FPSCamera.transform.localPosition.y != cameraDefaultY)
             {
-                if (FPSCamera.transform.localPosition.y != cameraCrouchY)
-                {
-                    FPSCamera.transform.localPosition = new Vector3(FPSCamera.transform.localPosition.x, cameraCrouchY, FPSCamera.transform.localPosition.z);
-                }
-
-                if (Input.GetAxis("Horizontal") == 0 && Input.GetAxis("Vertical") == 0)
-                {
-                    {
-                        prevState = currState;
-                        currState = States.CROUCHING;
-                    }
-                }
-                else
-                {
-                    if (Input.GetButtonUp("Crouch"))
-                    {
-                        {
-                            speed = startSpeed;
-                            crouchTime = 0;
-                            prevState = currState;
-                            currState = States.WALKING;
-                        }
-                    }
-                    else
-                    {
-                        // No grounded check here either. Speed stays at crouch speed in the air
-                        // until another state resets it.
-                        if (Input.GetButtonDown("Jump"))
-                        {
-                            {
-                                rigidbody.AddForce(new Vector3(0, CalculateJumpVerticalSpeed(false), 0), ForceMode.VelocityChange);
-                                soundSource.Play();
-                                prevState = currState;
-                                currState = States.JUMPING;
-                            }
-                        }
-                    }
-                }
+                FPSCamera.transform.localPosition = new Vector3(FPSCamera.transform.localPosition.x, cameraDefaultY, FPSCamera.transform.localPosition.z);
             }
-            else if (state == States.SPRINTING)
+        }
+        else if (currState == States.CROUCHING)
+        {
+            if (FPSCamera.transform.localPosition.y != cameraCrouchY)
             {
-                if (FPSCamera.transform.localPosition.y != cameraDefaultY)
-                {
-                    FPSCamera.transform.localPosition = new Vector3(FPSCamera.transform.localPosition.x, cameraDefaultY, FPSCamera.transform.localPosition.z);
-                }
+                FPSCamera.transform.localPosition = new Vector3(FPSCamera.transform.localPosition.x, cameraCrouchY, FPSCamera.transform.localPosition.z);
+            }
 
-                // This reads as GetButtonUp, or both axes at zero, because && binds tighter than
-                // ||.
-                if (Input.GetButtonUp("Sprint") || Input.GetAxis("Horizontal") == 0 && Input.GetAxis("Vertical") == 0)
+            if (Input.GetButtonUp("Crouch"))
+            {
+                crouchTime = 0;
+                prevState = currState;
+                currState = States.STANDING;
+            }
+            else
+            {
+                if (Input.GetAxis("Horizontal") != 0 || Input.GetAxis("Vertical") != 0)
                 {
-                    {
-                        speed = startSpeed;
-                        prevState = currState;
-                        currState = States.WALKING;
-                    }
+                    prevState = currState;
+                    currState = States.CROUCHWALKING;
                 }
                 else
                 {
                     if (Input.GetButtonDown("Jump"))
                     {
-                        {
-                            rigidbody.AddForce(new Vector3(0, CalculateJumpVerticalSpeed(true), 0), ForceMode.VelocityChange);
-                            soundSource.Play();
-                            prevState = currState;
-                            currState = States.JUMPING;
-                        }
+                        // Crouch jump is a lunge along the camera view, tipped down by
+                        // 0.1, with 1.25 times the charged vertical speed. It skips the
+                        // grounded check that the standing jump has.
+                        var vector = new Vector3(FPSCamera.transform.forward.x, FPSCamera.transform.forward.y - 0.1f, FPSCamera.transform.forward.z);
+                        rigidbody.AddForce(CalculateJumpVerticalSpeed(false) * 1.25f * vector, ForceMode.VelocityChange);
+                        soundSource.Play();
+                        crouchTime = 0;
+                        prevState = currState;
+                        currState = States.JUMPING;
                     }
+                    else
+                    {
+                        // Holding still while crouched charges the jump for up to one second,
+                        // adding up to 4 units to the jump height.
+                        crouchTime = Mathf.Min(crouchTime + Time.deltaTime, 1);
+                    }
+                }
+            }
+        }
+        else if (currState == States.CROUCHWALKING)
+        {
+            if (FPSCamera.transform.localPosition.y != cameraCrouchY)
+            {
+                FPSCamera.transform.localPosition = new Vector3(FPSCamera.transform.localPosition.x, cameraCrouchY, FPSCamera.transform.localPosition.z);
+            }
+
+            if (Input.GetAxis("Horizontal") == 0 && Input.GetAxis("Vertical") == 0)
+            {
+                prevState = currState;
+                currState = States.CROUCHING;
+            }
+            else
+            {
+                if (Input.GetButtonUp("Crouch"))
+                {
+                    speed = startSpeed;
+                    crouchTime = 0;
+                    prevState = currState;
+                    currState = States.WALKING;
+                }
+                else
+                {
+                    // No grounded check here either. Speed stays at crouch speed in the air
+                    // until another state resets it.
+                    if (Input.GetButtonDown("Jump"))
+                    {
+                        rigidbody.AddForce(new Vector3(0, CalculateJumpVerticalSpeed(false), 0), ForceMode.VelocityChange);
+                        soundSource.Play();
+                        prevState = currState;
+                        currState = States.JUMPING;
+                    }
+                }
+            }
+        }
+        else if (currState == States.SPRINTING)
+        {
+            if (FPSCamera.transform.localPosition.y != cameraDefaultY)
+            {
+                FPSCamera.transform.localPosition = new Vector3(FPSCamera.transform.localPosition.x, cameraDefaultY, FPSCamera.transform.localPosition.z);
+            }
+
+            // This reads as GetButtonUp, or both axes at zero, because && binds tighter than
+            // ||.
+            if (Input.GetButtonUp("Sprint") || Input.GetAxis("Horizontal") == 0 && Input.GetAxis("Vertical") == 0)
+            {
+                speed = startSpeed;
+                prevState = currState;
+                currState = States.WALKING;
+            }
+            else
+            {
+                if (Input.GetButtonDown("Jump"))
+                {
+                    rigidbody.AddForce(new Vector3(0, CalculateJumpVerticalSpeed(true), 0), ForceMode.VelocityChange);
+                    soundSource.Play();
+                    prevState = currState;
+                    currState = States.JUMPING;
                 }
             }
         }

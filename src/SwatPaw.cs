@@ -124,8 +124,7 @@ public class SwatPaw : MonoBehaviour
 			}
 			else if (!(stats.gameOver))
 			{
-				int currentSwat = swatting;
-				if (currentSwat == 1)
+				if (swatting == 1)
 				{
 					// eulerAngles.y is reported in 0 to 360, so comparing it with negative angles
 					// or angles past 360 depends on defaultAng keeping both ends in that range.
@@ -142,7 +141,7 @@ public class SwatPaw : MonoBehaviour
 						togglePaw(false);
 					}
 				}
-				else if (currentSwat == 2)
+				else if (swatting == 2)
 				{
 					if (!(thisRigidbody.transform.localRotation.eulerAngles.y <= endAng))
 					{
@@ -157,7 +156,7 @@ public class SwatPaw : MonoBehaviour
 						togglePaw(false);
 					}
 				}
-				else if (currentSwat == 3)
+				else if (swatting == 3)
 				{
 					if (!(thisRigidbody.transform.localPosition.z >= defaultPos.z + 0.25f))
 					{
@@ -209,16 +208,15 @@ public class SwatPaw : MonoBehaviour
 		// kg gives 10 and 2 kg gives 13.684.
 		float objMass = collision.rigidbody.mass;
 		float hitSpeed = (6.316f + 3.684f * objMass);
-		int currentSwat = swatting;
-		if (currentSwat == 1)
+		if (swatting == 1)
 		{
 			collision.rigidbody.AddForce(thisTransform.parent.gameObject.transform.right * hitSpeed, ForceMode.Impulse);
 		}
-		else if (currentSwat == 2)
+		else if (swatting == 2)
 		{
 			collision.rigidbody.AddForce(-thisTransform.parent.gameObject.transform.right * hitSpeed, ForceMode.Impulse);
 		}
-		else if (currentSwat == 3)
+		else if (swatting == 3)
 		{
 			// A poke pushes only while the paw is behind its rest depth. The push is flattened to
 			// the horizontal plane.
