@@ -177,8 +177,8 @@ public class RigidbodyFPS : MonoBehaviour
                         // Crouch jump is a lunge along the camera view, tipped down by
                         // 0.1, with 1.25 times the charged vertical speed. It skips the
                         // grounded check that the standing jump has.
-                        var vector = new Vector3(FPSCamera.transform.forward.x, FPSCamera.transform.forward.y - 0.1f, FPSCamera.transform.forward.z);
-                        rigidbody.AddForce(CalculateJumpVerticalSpeed(false) * 1.25f * vector, ForceMode.VelocityChange);
+                        var lungeDirection = new Vector3(FPSCamera.transform.forward.x, FPSCamera.transform.forward.y - 0.1f, FPSCamera.transform.forward.z);
+                        rigidbody.AddForce(CalculateJumpVerticalSpeed(false) * 1.25f * lungeDirection, ForceMode.VelocityChange);
                         soundSource.Play();
                         crouchTime = 0;
                         prevState = currState;
@@ -264,17 +264,17 @@ public class RigidbodyFPS : MonoBehaviour
         {
             // In the air only a tenth of the correction is applied, giving weak air control.
             airMove = (grounded == false ? 0.1f : 1);
-            var vector = new Vector3(Input.GetAxis("Horizontal"), 0, Input.GetAxis("Vertical"));
-            vector = transform.TransformDirection(vector);
-            vector *= speed;
+            var targetVelocity = new Vector3(Input.GetAxis("Horizontal"), 0, Input.GetAxis("Vertical"));
+            targetVelocity = transform.TransformDirection(targetVelocity);
+            targetVelocity *= speed;
             var velocity = rigidbody.velocity;
             // Adds the change needed to reach the target horizontal velocity, clamped per axis.
             // Vertical velocity is left to jumps and gravity.
-            var p = vector - velocity;
-            p.x = Mathf.Clamp(p.x, -maxVelocityChange, maxVelocityChange);
-            p.z = Mathf.Clamp(p.z, -maxVelocityChange, maxVelocityChange);
-            p.y = 0;
-            rigidbody.AddForce(p * airMove, ForceMode.VelocityChange);
+            var velocityChange = targetVelocity - velocity;
+            velocityChange.x = Mathf.Clamp(velocityChange.x, -maxVelocityChange, maxVelocityChange);
+            velocityChange.z = Mathf.Clamp(velocityChange.z, -maxVelocityChange, maxVelocityChange);
+            velocityChange.y = 0;
+            rigidbody.AddForce(velocityChange * airMove, ForceMode.VelocityChange);
         }
 
         rigidbody.AddForce(new Vector3(0, -gravity * rigidbody.mass, 0));
@@ -286,8 +286,8 @@ public class RigidbodyFPS : MonoBehaviour
     /// </summary>
     public virtual float CalculateJumpVerticalSpeed(bool sprintJump)
     {
-        int x = (sprintJump == false ? 2 : 3);
-        return Mathf.Sqrt(x * (jumpHeight + 4 * crouchTime) * gravity);
+        int factor = (sprintJump == false ? 2 : 3);
+        return Mathf.Sqrt(factor * (jumpHeight + 4 * crouchTime) * gravity);
     }
 
     /// <summary>

@@ -318,8 +318,8 @@ public class RoomManager : MonoBehaviour
 	public virtual string getTimeString(float t)
 	{
 		// Minutes wrap every hour; 125.5 seconds gives "02:05.50".
-		int iS = (int)((t % 3600) / 60);
-		float fmS = t % 60;
-		return (iS.ToString("00") + ":") + fmS.ToString("00.00");
+		int minutes = (int)((t % 3600) / 60);
+		float seconds = t % 60;
+		return (minutes.ToString("00") + ":") + seconds.ToString("00.00");
 	}
 }
