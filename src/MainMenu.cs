@@ -72,21 +72,21 @@ public class MainMenu : MonoBehaviour
                     Screen.lockCursor = true;
                     // LastGameType is written before the level loads so the next scene can
                     // read which mode was picked: 0 time attack, 3 time trial, 1 free mode.
-                    PlayerPrefs.SetInt("LastGameType", 0);
+                    PlayerPrefs.SetInt("LastGameType", (int)gameTypeNames.TimeAttack);
                     Application.LoadLevel(1);
                 }
 
                 if (GUI.Button(new Rect(380, 360, 200, 50), new GUIContent("Time Trial", "Get 150,000 points as fast as you can.")))
                 {
                     Screen.lockCursor = true;
-                    PlayerPrefs.SetInt("LastGameType", 3);
+                    PlayerPrefs.SetInt("LastGameType", (int)gameTypeNames.TimeTrial);
                     Application.LoadLevel(1);
                 }
 
                 if (GUI.Button(new Rect(610, 360, 200, 50), new GUIContent("Free Mode", "No time limit. Be a cat forever.")))
                 {
                     Screen.lockCursor = true;
-                    PlayerPrefs.SetInt("LastGameType", 1);
+                    PlayerPrefs.SetInt("LastGameType", (int)gameTypeNames.FreeMode);
                     Application.LoadLevel(1);
                 }
 

@@ -38,20 +38,20 @@ public class RoomManager : MonoBehaviour
 		// LastGameType 0, 1 and 3 select a mode; 2 and any other value leave the gameType set in
 		// the Inspector.
 		int tempGameType = PlayerPrefs.GetInt("LastGameType");
-		if (tempGameType == 0)
+		if (tempGameType == (int)gameTypeNames.TimeAttack)
 		{
 			gameType = gameTypeNames.TimeAttack;
 		}
-		else if (tempGameType == 1)
+		else if (tempGameType == (int)gameTypeNames.FreeMode)
 		{
 			gameType = gameTypeNames.FreeMode;
 		}
-		else if (tempGameType == 2)
+		else if (tempGameType == (int)gameTypeNames.CatOps)
 		{
 		}
 		else
 		{
-			if (tempGameType == 3)
+			if (tempGameType == (int)gameTypeNames.TimeTrial)
 			{
 				gameType = gameTypeNames.TimeTrial;
 			}
